@@ -54,8 +54,16 @@ public class RMLauncher : MonoBehaviour
             _player.New_Launcher = false;
             _player.SavePlayer();
 
-            File.Delete("C:/Program Files/VelraRix/RMLauncher");
-            File.Copy("C:/Program Files/VelraRix/temp/VelraRix-Test/", "C:/Program Files/VelraRix/RMLauncher");
+            if (Directory.Exists("C:/Program Files/VelraRix/RMLauncher") == true)
+            {
+                Directory.Delete("C:/Program Files/VelraRix/RMLauncher", true);
+            }
+            foreach (string file in Directory.GetFiles("C:/Program Files/VelraRix/temp/VelraRix-Test", "*", SearchOption.AllDirectories))
+            {
+                string target = file.Replace("temp/VelraRix-Test", "RMLauncher");
+                Directory.CreateDirectory(Path.GetDirectoryName(target));
+                File.Copy(file, target);
+            }
             
             Process newproc2 = new Process();
             newproc2.StartInfo.UseShellExecute = true;
@@ -67,10 +75,13 @@ public class RMLauncher : MonoBehaviour
             return;
         }
 
-        if (File.Exists("C:/Program Files/VelraRix/temp") == true)
+        if (Directory.Exists("C:/Program Files/VelraRix/temp") == true)
         {
             File.Delete("C:/Program Files/VelraRix/temp/Launcher.zip");
-            File.Delete("C:/Program Files/VelraRix/temp/VelraRix-Test");
+            if (Directory.Exists("C:/Program Files/VelraRix/temp/VelraRix-Test") == true)
+            {
+                Directory.Delete("C:/Program Files/VelraRix/temp/VelraRix-Test", true);
+            }
         }
 
         StartCoroutine(DownloadLauncherVersion());
