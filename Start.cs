@@ -1,4 +1,4 @@
-// The host's part, in Unity's stead: builds the scene, sends Start, runs frames, clicks the buttons named.
+// The host's part, in Unity's stead: builds the scene, sends Awake and Start, runs frames, clicks the buttons named.
 using System.Configuration;
 using System.Reflection;
 using System.Threading;
@@ -28,8 +28,9 @@ public static class Start
 
     public static void Run(RMLauncher launcher, params string[] buttons)
     {
-        Send(launcher, "Start");
+        Send(launcher, "Awake");
         Send(launcher.Target.GetComponent<Player>(), "Start");
+        Send(launcher, "Start");
         while (!Application.quitting && MonoBehaviour.Frame())
         {
             Thread.Sleep(10);
@@ -44,7 +45,7 @@ public static class Start
     {
         try
         {
-            target.GetType().GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Invoke(target, null);
+            target.GetType().GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.Invoke(target, null);
         }
         catch (TargetInvocationException e)
         {
