@@ -20,7 +20,7 @@ public class RMLauncher : MonoBehaviour
     [Header("Launcher")]
     public string Download_Launch_Version;
     public Text Launcher_Version;
-    string inp_ln;
+    string server_version;
 
     public string Download_new_Launcher;
     public Slider Patcher;
@@ -107,21 +107,21 @@ public class RMLauncher : MonoBehaviour
 
         while (!s_reader.EndOfStream)
         {
-            inp_ln = s_reader.ReadLine();
+            server_version = s_reader.ReadLine();
         }
 
         s_reader.Close();
 
         StartCoroutine(DeleteCheckVersion());
 
-        if (_player.Version_Launcher != inp_ln)
+        if (_player.Version_Launcher != server_version)
         {
             StartCoroutine(DownloadNewLauncherVersion());
         }
 
-        if (_player.Version_Launcher == inp_ln)
+        if (_player.Version_Launcher == server_version)
         {
-            _player.Version_Launcher = inp_ln;
+            _player.Version_Launcher = server_version;
             Launcher_Version.text = _player.Version_Launcher;
             Button_Games.SetActive(true);
         }
@@ -161,7 +161,7 @@ public class RMLauncher : MonoBehaviour
             Kb.text = "Actual Version ";
 
             _player.New_Launcher = true;
-            _player.Version_Launcher = inp_ln;
+            _player.Version_Launcher = server_version;
             _player.SavePlayer();
 
             Process newproc = new Process();
