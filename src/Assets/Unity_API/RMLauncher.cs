@@ -96,8 +96,7 @@ public class RMLauncher : MonoBehaviour
         if (down.result == UnityWebRequest.Result.Success)
         {
             ZipFile.ExtractToDirectory(Application.dataPath + "/LauncherVersion.zip", Application.dataPath);
-            string inp_file = Application.dataPath + "/VelraRix-main/LauncherVersion.txt";
-            ReadTextFile(inp_file);
+            ReadTextFile(Application.dataPath + "/VelraRix-main/LauncherVersion.txt");
         }
     }
 
